@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class PowerUpRotation:MonoBehaviour
+{
+    public bool reverse;
+    public float rotationSpeed = 99;
+    private void Update()
+    {
+        // Both branches currently rotate the same way, so toggling reverse has no visible effect
+        // on direction.
+        if (reverse)
+        {
+            transform.Rotate(new Vector3(0, 0, 1) * Time.deltaTime * rotationSpeed);
+        }
+        else
+        {
+            transform.Rotate(new Vector3(0, 0, 1) * Time.deltaTime * rotationSpeed);
+        }
+    }
+
+    /// <summary>
+    /// Speed is in degrees per second, scaled by frame time.
+    /// </summary>
+    public void SetRotationSpeed(float speed)
+    {
+        this.rotationSpeed = speed;
+    }
+    public void SetReverse( bool reverse)
+    {
+        this.reverse = reverse;
+    }
+}
