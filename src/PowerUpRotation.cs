@@ -6,11 +6,9 @@ public class PowerUpRotation:MonoBehaviour
     public float rotationSpeed = 99;
     private void Update()
     {
-        // Both branches currently rotate the same way, so toggling reverse has no visible effect
-        // on direction.
         if (reverse)
         {
-            transform.Rotate(new Vector3(0, 0, 1) * Time.deltaTime * rotationSpeed);
+            transform.Rotate(new Vector3(0, 0, -1) * Time.deltaTime * rotationSpeed);
         }
         else
         {
