@@ -2,64 +2,40 @@
 using System;
 using UnityEngine.Events;
 
-namespace UnityEngine.UI
+namespace UnityEngine.UI;
+
+public class Text : Component
 {
-    public class Text : Component
+    public string text;
+
+    /// <summary>
+    /// The alpha that a screen reads; 0 hides the text.
+    /// </summary>
+    public float alpha = 1;
+
+    public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => this.alpha = alpha;
+}
+
+public class Slider : Component
+{
+    private float current;
+
+    public float minValue;
+    public float maxValue = 1;
+
+    public float value
     {
-        public string text;
-
-        /// <summary>
-        /// The alpha that a screen reads; 0 hides the text.
-        /// </summary>
-        public float alpha = 1;
-
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            this.alpha = alpha;
-        }
-    }
-
-    public class Slider : Component
-    {
-        private float current;
-
-        public float minValue;
-        public float maxValue = 1;
-
-        public float value
-        {
-            get => current;
-            set => current = Math.Max(minValue, Math.Min(maxValue, value));
-        }
-    }
-
-    public class Button : Component
-    {
-        public bool interactable = true;
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
-
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
+        get => current;
+        set => current = Math.Max(minValue, Math.Min(maxValue, value));
     }
 }
 
-namespace UnityEngine.Events
+public class Button : Component
 {
-    public delegate void UnityAction();
+    public bool interactable = true;
+    public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
-    public class UnityEvent
+    public class ButtonClickedEvent : UnityEvent
     {
-        private UnityAction calls;
-
-        public void AddListener(UnityAction call)
-        {
-            calls += call;
-        }
-
-        public void Invoke()
-        {
-            calls?.Invoke();
-        }
     }
 }
