@@ -31,62 +31,40 @@ public static class Game
         }
     }
 
-    /// <summary>
-    /// Builds the prefabs, registers the scenes in build order and loads the menu.
-    /// </summary>
     public static void Start()
     {
         Engine.quit = false;
         shellPrefab = Shell();
         powerUpPrefab = PowerUp();
         smallTankPrefab = Tank<enemy>("enemySmall", Vector3.zero, 0.4f, 10).GetComponent<Rigidbody>();
-        string[] scenes = new[] { "menu" }.Concat(Enumerable.Range(1, 20).Select(i => "Level" + i)).ToArray();
-        SceneManager.Register(scenes, index =>
-        {
-            if (index == 0)
-            {
-                BuildMenu();
-            }
-            else
-            {
-                BuildLevel(index);
-            }
-        });
+        SceneManager.Register(new[] { "menu" }.Concat(Enumerable.Range(1, 20).Select(i => "Level" + i)).ToArray(), Build);
         SceneManager.LoadScene("menu");
         Show();
     }
 
-    /// <summary>
-    /// Runs one typed command and returns the screen after it.
-    /// </summary>
     public static string Command(string line)
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         float[] numbers = words.Skip(1).Select(w => float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out float n) ? n : float.NaN).ToArray();
-        if (numbers.Any(float.IsNaN) && words[0] != "click")
+        bool numeric = !numbers.Any(float.IsNaN);
+        switch (words.Length + words.FirstOrDefault())
         {
-            return "unknown command: " + line + "\n";
-        }
-        if (words.Length == 2 && words[0] == "click")
-        {
-            Button button = GameObject.Find(words[1])?.GetComponent<Button>();
-            if (button != null && button.interactable)
-            {
-                button.onClick.Invoke();
-                Show();
-            }
-        }
-        else if (words.Length == 3 && words[0] == "drag")
-        {
-            Drag(numbers[0], numbers[1]);
-        }
-        else if (words.Length == 2 && words[0] == "wait")
-        {
-            Engine.Run(numbers[0]);
-        }
-        else
-        {
-            return "unknown command: " + line + "\n";
+            case "2click":
+                Button button = GameObject.Find(words[1])?.GetComponent<Button>();
+                if (button != null && button.interactable)
+                {
+                    button.onClick.Invoke();
+                    Show();
+                }
+                break;
+            case "3drag" when numeric:
+                Drag(numbers[0], numbers[1]);
+                break;
+            case "2wait" when numeric:
+                Engine.Run(numbers[0]);
+                break;
+            default:
+                return "unknown command: " + line + "\n";
         }
         return Screen();
     }
@@ -132,7 +110,7 @@ public static class Game
         Engine.Frame();
     }
 
-    public static string Pixel(Camera cam, Vector3 position)
+    private static string Pixel(Camera cam, Vector3 position)
     {
         Vector3 p = cam.WorldToScreenPoint(position);
         return "(" + Mathf.RoundToInt(p.x) + ", " + Mathf.RoundToInt(p.y) + ")";
@@ -171,10 +149,15 @@ public static class Game
     }
 
     /// <summary>
-    /// A level for any build index: more tanks as the rounds go on, and a boss from round 5.
+    /// The menu for build index 0, else a level: more tanks as the rounds go on, and a boss from round 5.
     /// </summary>
-    private static void BuildLevel(int index)
+    private static void Build(int index)
     {
+        if (index == 0)
+        {
+            BuildMenu();
+            return;
+        }
         new GameObject("gameManager").AddComponent<gameManager>();
         Text score = Label("ScoreCount", "");
         Label("rateRound", "");

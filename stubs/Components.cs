@@ -73,16 +73,16 @@ public class Camera : Component
     public int pixelWidth = 1080;
     public int pixelHeight = 1920;
 
+    private float unit => 2 * orthographicSize / pixelHeight;
+
     public Vector3 ScreenToWorldPoint(Vector3 position)
     {
-        float unit = 2 * orthographicSize / pixelHeight;
         var local = new Vector3((position.x - pixelWidth / 2f) * unit, (position.y - pixelHeight / 2f) * unit, position.z);
         return transform.position + transform.rotation * local;
     }
 
     public Vector3 WorldToScreenPoint(Vector3 position)
     {
-        float unit = 2 * orthographicSize / pixelHeight;
         Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
         return new Vector3(local.x / unit + pixelWidth / 2f, local.y / unit + pixelHeight / 2f, local.z);
     }
@@ -90,9 +90,6 @@ public class Camera : Component
 
 public static class Input
 {
-    /// <summary>
-    /// Set by the host.
-    /// </summary>
     public static Vector3 mousePosition;
 }
 
@@ -106,19 +103,13 @@ public enum SystemLanguage
 
 public static class Application
 {
-    public static SystemLanguage systemLanguage
+    public static SystemLanguage systemLanguage => CultureInfo.CurrentUICulture.TwoLetterISOLanguageName switch
     {
-        get
-        {
-            switch (CultureInfo.CurrentUICulture.TwoLetterISOLanguageName)
-            {
-                case "ru": return SystemLanguage.Russian;
-                case "zh": return SystemLanguage.Chinese;
-                case "en": return SystemLanguage.English;
-                default: return SystemLanguage.Unknown;
-            }
-        }
-    }
+        "ru" => SystemLanguage.Russian,
+        "zh" => SystemLanguage.Chinese,
+        "en" => SystemLanguage.English,
+        _ => SystemLanguage.Unknown
+    };
 
     public static void Quit() => Engine.quit = true;
 }
@@ -152,17 +143,14 @@ public static class PlayerPrefs
     private static void Save() => File.WriteAllLines(file, Values.Select(p => p.Key + "=" + p.Value));
 }
 
-[AttributeUsage(AttributeTargets.Field)]
 public sealed class SerializeField : Attribute
 {
 }
 
-[AttributeUsage(AttributeTargets.Class)]
 public sealed class ExecuteInEditMode : Attribute
 {
 }
 
-[AttributeUsage(AttributeTargets.Class)]
 public sealed class RequireComponent : Attribute
 {
     public RequireComponent(Type requiredComponent)

@@ -82,9 +82,6 @@ public static class Mathf
 {
     public static float Abs(float f) => Math.Abs(f);
 
-    /// <summary>
-    /// Halves go to the even number.
-    /// </summary>
     public static int RoundToInt(float f) => (int)Math.Round(f);
 }
 

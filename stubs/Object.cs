@@ -186,9 +186,6 @@ public class MonoBehaviour : Component
     public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 }
 
-/// <summary>
-/// A local pose under the parent; no scale.
-/// </summary>
 public class Transform : Component, IEnumerable
 {
     internal readonly List<Transform> children = new List<Transform>();

@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each job of the game, played from the start through the example's scenes and commands.
+/// Each job of the game, played from the start through the example's scenes and commands. Dice are seeded.
 /// </summary>
 public class GameTests
 {
@@ -288,7 +288,7 @@ public class GameTests
     }
 
     [Fact]
-    public void DroppedPowerUpSpinsAtTheSetSpeedTheOtherWayWhenReversed()
+    public void DroppedPowerUpSpinsEitherWayAndHeals50NoMoreThanTheMaximumAndGoes()
     {
         Replay(20);
         GameObject powerUp = DropPowerUp();
@@ -301,13 +301,6 @@ public class GameTests
             Assert.Equal(turn, (powerUp.transform.eulerAngles.z - before + 540) % 360 - 180, 2);
             spin.SetReverse(true);
         }
-    }
-
-    [Fact]
-    public void PickedUpPowerUpHeals50NoMoreThanTheMaximumAndGoes()
-    {
-        Replay(20);
-        GameObject powerUp = DropPowerUp();
         Player.m_HealsSlider.value = 30;
         Play(DragAt(powerUp.transform.position), "wait 0.6");
         Assert.True(powerUp == null);
