@@ -232,11 +232,11 @@ public static class Game
         GameObject thrower = Child(tank, "flamethrower", Vector3.zero);
         enemyFire flamethrower = thrower.AddComponent<enemyFire>();
         flamethrower.fireSound = thrower.AddComponent<AudioSource>();
-        GameObject flame = Child(thrower, "flame", new Vector3(0, 0, 1.5f));
+        GameObject flame = Child(thrower, "flame", new Vector3(0, 0, 2));
         flame.AddComponent<fire>();
         flamethrower.fire = flame.AddComponent<ParticleSystem>();
         Collider reach = flame.AddComponent<Collider>();
-        reach.radius = 0.8f;
+        reach.radius = 0.4f;
         reach.isTrigger = true;
         tank.transform.position = position;
         tank.transform.rotation = Quaternion.Euler(0, 180, 0);

@@ -15,6 +15,8 @@ public class GameTests
 {
     public GameTests()
     {
+        // The first start ends the scene that the previous test left.
+        Game.Start();
         PlayerPrefs.DeleteAll();
         GlobalVars.scoreForGame = 0;
         UnityEngine.Random.InitState(3);
