@@ -182,7 +182,7 @@ public static class Game
         }
         if (index >= 5)
         {
-            Tank<bossEnemy>("boss", new Vector3(0, 0, 9), 0.8f, 40).enemySmall = smallTankPrefab;
+            Tank<bossEnemy>("boss", new Vector3(3, 0, 9), 0.8f, 30).enemySmall = smallTankPrefab;
         }
     }
 
