@@ -19,7 +19,7 @@ public class gameManager : MonoBehaviour
     private Transform playerTransform;
     private Vector3 playerPositionNew = Vector3.zero;
     private Vector3 playerPositionLast = Vector3.zero;
-    private bool complite;
+    private bool complite = true;
     private GameObject[] enemys;
 
     private void Awake()
@@ -162,7 +162,7 @@ public class gameManager : MonoBehaviour
     }
     /// <summary>
     /// The complite flag stops overlapping passes since the player starts this every frame; it
-    /// begins false, so the first call only sets it.
+    /// stays false until the running pass has ended.
     /// </summary>
     public IEnumerator enemysMouve()
     {
@@ -185,8 +185,8 @@ public class gameManager : MonoBehaviour
                 i++;
             }
 
+            complite = true;
         }
-        complite = true;
     }
     private IEnumerator enemyMouve(enemy enemy, Vector3 playerPosition)
     {

@@ -229,6 +229,14 @@ public class GameTests
         Play("wait 6");
         Assert.InRange(distance(), 2.5f, 3.5f);
         Assert.True(Health <= 80);
+        Game.Start();
+        Replay(20);
+        for (int i = 0; i < 10; i++)
+        {
+            Array.ForEach(Enemies, e => e.GetComponent<Rigidbody>().velocity = Vector3.zero);
+            Play("wait 0.02");
+            Assert.True(Enemies.Count(e => e.GetComponent<Rigidbody>().velocity.magnitude > 0) <= 1);
+        }
     }
 
     [Fact]
