@@ -37,6 +37,8 @@ public class Translation : MonoBehaviour
                 LANG = 1;
                 break;
             case SystemLanguage.Chinese:
+            case SystemLanguage.ChineseSimplified:
+            case SystemLanguage.ChineseTraditional:
                 LANG = 2;
                 break;
             // Any unsupported language falls back to English, row 0.

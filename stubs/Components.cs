@@ -96,6 +96,8 @@ public static class Input
 public enum SystemLanguage
 {
     Chinese,
+    ChineseSimplified,
+    ChineseTraditional,
     English,
     Russian,
     Unknown
@@ -103,10 +105,13 @@ public enum SystemLanguage
 
 public static class Application
 {
+    /// <summary>
+    /// Chinese is told as its simplified or traditional variant, as most platforms do.
+    /// </summary>
     public static SystemLanguage systemLanguage => CultureInfo.CurrentUICulture.TwoLetterISOLanguageName switch
     {
         "ru" => SystemLanguage.Russian,
-        "zh" => SystemLanguage.Chinese,
+        "zh" => CultureInfo.CurrentUICulture.Parent.Name == "zh-Hant" ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified,
         "en" => SystemLanguage.English,
         _ => SystemLanguage.Unknown
     };

@@ -336,6 +336,7 @@ public class GameTests
     [Theory]
     [InlineData("ru_RU.UTF-8", "Новая игра", "Раунд 1")]
     [InlineData("zh_CN.UTF-8", "新游戏", "回合 1")]
+    [InlineData("zh_TW.UTF-8", "新游戏", "回合 1")]
     public void MenuAndRoundAreInTheSystemsLanguage(string lang, string newGame, string round)
     {
         string output = RunExample(lang, "click ButtonPlay\n");
