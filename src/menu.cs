@@ -27,8 +27,8 @@ public class menu : MonoBehaviour
 
     void Update()
     {
-        // Re-enables once the ad loads; note this requires a level above 1, unlike Start's check.
-        if (!ReplayButton.interactable && PlayerPrefs.GetInt("lastLevel") >  1 && Advertisement.IsReady("rewardedVideo"))
+        // Re-enables once the ad loads, with a saved level as Start's check asks.
+        if (!ReplayButton.interactable && PlayerPrefs.GetInt("lastLevel") >= 1 && Advertisement.IsReady("rewardedVideo"))
         {
             ReplayButton.interactable = true;
         }
