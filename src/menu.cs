@@ -36,6 +36,7 @@ public class menu : MonoBehaviour
 
     public void onPlayNewGame()
     {
+        GlobalVars.scoreForGame = 0;
         SceneManager.LoadScene("Level1");
     }
     /// <summary>

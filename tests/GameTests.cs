@@ -105,6 +105,7 @@ public class GameTests
     [Fact]
     public void NewGameLoadsLevel1AndSetsTheTankGoingAfterTheIntro()
     {
+        GlobalVars.scoreForGame = 50;
         Assert.StartsWith("[Level1]\nScoreCount: 0\nrateRound: Round 1\n", Play("click ButtonPlay"));
         Assert.Contains("player: health 100 at (540, 364), frozen\n", Game.Screen());
         Assert.Contains("player: health 100 at (540, 364)\n", Play("wait 5"));
