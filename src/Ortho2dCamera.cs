@@ -32,7 +32,7 @@ class Ortho2dCamera : MonoBehaviour
     private void SetUniform()
     {
         // Keeps a fixed world width of 14.5 units; e.g. 1080x1920 gives 14.5/1080*1920/2 ≈ 12.9.
-        var targetSize = 14.5f / (float)camera.pixelWidth * (float)camera.pixelHeight / 2f;
+        var targetSize = 14.5f / camera.pixelWidth * camera.pixelHeight / 2f;
         if (targetSize != camera.orthographicSize)
         {
             camera.orthographicSize = targetSize;

@@ -22,11 +22,9 @@ public class bossEnemy : enemy
                 Instantiate(powerUp, transform.position, transform.rotation);
             }
 
-            Vector3 position = transform.position;
-            Quaternion rot = transform.rotation;
             // The boss is replaced by three frozen-flag-set copies spawned at its exact pose by
             // the game manager.
-            GameObject.Find("gameManager").GetComponent<gameManager>().enemySpawn(enemySmall.gameObject, position, rot);
+            GameObject.Find("gameManager").GetComponent<gameManager>().enemySpawn(enemySmall.gameObject, transform.position, transform.rotation);
             Destroy(gameObject);
         }
         m_HealsSlider.value -= damage;

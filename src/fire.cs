@@ -13,8 +13,7 @@ public class fire : MonoBehaviour
             {
                 return;
             }
-            player p = collision.gameObject.GetComponent<player>();
-            p.setDamage(1);
+            collision.gameObject.GetComponent<player>().setDamage(1);
         }
     }
 }

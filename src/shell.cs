@@ -10,8 +10,6 @@ public class shell : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        Rigidbody rigid = GetComponent<Rigidbody>();
-
         explosion.Stop();
     }
 
@@ -23,7 +21,6 @@ public class shell : MonoBehaviour
         if (coll.gameObject.tag == "Player")
         {
 
-             player p = coll.gameObject.GetComponent<player>();
              // Detached first so the effects survive destroying the shell and are cleaned up on
              // their own timers.
              explosion.transform.parent = null;
@@ -34,7 +31,7 @@ public class shell : MonoBehaviour
             Destroy(explosion.gameObject, 1);
 
             // A shell hit costs 10 health and 10 score.
-            p.setDamage(10);
+            coll.gameObject.GetComponent<player>().setDamage(10);
             Destroy(gameObject);
 
         }
