@@ -8,11 +8,11 @@ public class PowerUpRotation:MonoBehaviour
     {
         if (reverse)
         {
-            transform.Rotate(new Vector3(0, 0, -1) * Time.deltaTime * rotationSpeed);
+            transform.Rotate(Vector3.back * Time.deltaTime * rotationSpeed);
         }
         else
         {
-            transform.Rotate(new Vector3(0, 0, 1) * Time.deltaTime * rotationSpeed);
+            transform.Rotate(Vector3.forward * Time.deltaTime * rotationSpeed);
         }
     }
 
