@@ -118,7 +118,7 @@ public static class Game
 
     private static string Tank(Camera cam, mainBihaviar tank, Slider health)
     {
-        return tank.gameObject.name + ": health " + Mathf.RoundToInt(health.value) + " at " + Pixel(cam, tank.transform.position) + (tank.getFreeze() ? "" : ", frozen");
+        return tank.gameObject.name + ": health " + Mathf.RoundToInt(health.value) + " at " + Pixel(cam, tank.transform.position) + (tank.getCanAct() ? "" : ", frozen");
     }
 
     /// <summary>

@@ -22,8 +22,8 @@ public class bossEnemy : enemy
                 Instantiate(powerUp, transform.position, transform.rotation);
             }
 
-            // The boss is replaced by three frozen-flag-set copies spawned at its exact pose by
-            // the game manager.
+            // The boss is replaced by three copies, free to act, spawned at its exact pose by the
+            // game manager.
             GameObject.Find("gameManager").GetComponent<gameManager>().enemySpawn(enemySmall.gameObject, transform.position, transform.rotation);
             Destroy(gameObject);
         }

@@ -25,8 +25,8 @@ public class enemyFire : mainBihaviar
     void Update()
         {
 
-            // The freeze flag is set true once the level starts, so true here means active.
-            if (!getFreeze()) { return; }
+            // Idle until the level intro lets the flamethrower act.
+            if (!getCanAct()) { return; }
             Timer -= Time.deltaTime;
             if (!isPlay && Timer <= 0)
             {

@@ -38,14 +38,14 @@ public class gameManager : MonoBehaviour
         PlayerPrefs.SetInt("scoreBeforeLastLevel", GlobalVars.scoreForGame);
         GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
         enemys = GameObject.FindGameObjectsWithTag("enemy");
-        // Player and enemies start frozen; after the intro delay setFreeze(true) enables them.
+        // Player and enemies start frozen; after the intro delay setCanAct(true) enables them.
         StartCoroutine(SleepSec(players.Concat(enemys).ToArray(), true));
     }
-    private void Deactivate(GameObject[] gs, bool a)
+    private void SetCanAct(GameObject[] gs, bool canAct)
     {
         foreach (var g in gs)
         {
-            DeactivateChildren(g, a);
+            SetCanActInChildren(g, canAct);
         }
     }
 
@@ -53,14 +53,14 @@ public class gameManager : MonoBehaviour
     /// Recurses through all children so turrets and flamethrowers receive the same flag as their
     /// tank.
     /// </summary>
-    public void DeactivateChildren(GameObject g, bool a)
+    public void SetCanActInChildren(GameObject g, bool canAct)
     {
 
       mainBihaviar e =  g.GetComponent<mainBihaviar>();
-        if (e != null) { e.setFreeze(a); }
+        if (e != null) { e.setCanAct(canAct); }
         foreach (Transform item in g.transform)
         {
-            DeactivateChildren(item.gameObject, a);
+            SetCanActInChildren(item.gameObject, canAct);
         }
 
 
@@ -76,12 +76,12 @@ public class gameManager : MonoBehaviour
     /// Three seconds showing the round title, half-second fade, then one more second before play
     /// starts.
     /// </summary>
-    private IEnumerator SleepSec(GameObject[] gs, bool a)
+    private IEnumerator SleepSec(GameObject[] gs, bool canAct)
     {
         yield return new WaitForSecondsRealtime(3);
         RoundText.CrossFadeAlpha(0, 0.5f,false);
         yield return new WaitForSecondsRealtime(1);
-        Deactivate(gs, a);
+        SetCanAct(gs, canAct);
         
     }
 
@@ -117,9 +117,9 @@ public class gameManager : MonoBehaviour
     public void enemySpawn(GameObject enemySmall, Vector3 position, Quaternion rot)
     {
         // Spawned copies are enabled at once since the level intro has already finished.
-        DeactivateChildren(Instantiate(enemySmall, position, rot), true);
-        DeactivateChildren(Instantiate(enemySmall, position, rot), true);
-        DeactivateChildren(Instantiate(enemySmall, position, rot), true);
+        SetCanActInChildren(Instantiate(enemySmall, position, rot), true);
+        SetCanActInChildren(Instantiate(enemySmall, position, rot), true);
+        SetCanActInChildren(Instantiate(enemySmall, position, rot), true);
         // Refreshed so the movement loop includes the new spawns.
         enemys = GameObject.FindGameObjectsWithTag("enemy");
     }

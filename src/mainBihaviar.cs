@@ -6,9 +6,9 @@ using UnityEngine;
 public class mainBihaviar : MonoBehaviour
 {
 
-    private bool isFreeze;
+    private bool canAct;
 
-    public bool getFreeze() { return isFreeze; }
-    public void setFreeze(bool isFreeze) { this.isFreeze = isFreeze; }
+    public bool getCanAct() { return canAct; }
+    public void setCanAct(bool canAct) { this.canAct = canAct; }
 
 }

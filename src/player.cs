@@ -32,12 +32,12 @@ public class player : mainBihaviar
     private  void OnMouseDown()
     {
         // Input is ignored until the level intro unfreezes the player.
-        if (!getFreeze()) { return; }
+        if (!getCanAct()) { return; }
         m_AimSlider.value = m_MinLaunchForce;
     }
     void Update()
     {
-        if (!getFreeze()) { return; }
+        if (!getCanAct()) { return; }
         // Enemy movement is driven from the player's frame so it stops when the player is
         // destroyed.
         StartCoroutine(gm.enemysMouve());
@@ -46,7 +46,7 @@ public class player : mainBihaviar
     private void OnMouseDrag()
         {
 
-        if (!getFreeze()) { return; }
+        if (!getCanAct()) { return; }
             Vector3 worldMousePosition = Input.mousePosition;
         worldMousePosition.z = transform.position.z;
         Vector3 worldPos = cam.ScreenToWorldPoint(worldMousePosition);
@@ -65,7 +65,7 @@ public class player : mainBihaviar
 
     private void OnMouseUp()
     {
-        if (!getFreeze()) { return; }
+        if (!getCanAct()) { return; }
         GetComponent<Rigidbody>().AddForce(transform.right * m_AimSlider.value, ForceMode.Impulse);
         m_AimSlider.value = 0f;
     }

@@ -138,9 +138,9 @@ public class GameTests
         Assert.Equal(4, actors.Length);
         Assert.Contains("rateRound: Round 1", Play("wait 2.9"));
         Assert.DoesNotContain("Round", Play("wait 0.2"));
-        Assert.All(actors, a => Assert.False(a.getFreeze()));
+        Assert.All(actors, a => Assert.False(a.getCanAct()));
         Play("wait 1");
-        Assert.All(actors, a => Assert.True(a.getFreeze()));
+        Assert.All(actors, a => Assert.True(a.getCanAct()));
     }
 
     [Fact]
@@ -210,7 +210,7 @@ public class GameTests
         enemy[] small = Enemies.Where(e => e.gameObject.name != "enemy1").ToArray();
         Assert.True(boss == null);
         Assert.Equal(3, small.Length);
-        Assert.All(small, e => Assert.True(e.getFreeze() && (e.transform.position - at).magnitude < 0.1f));
+        Assert.All(small, e => Assert.True(e.getCanAct() && (e.transform.position - at).magnitude < 0.1f));
     }
 
     [Fact]
