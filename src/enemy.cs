@@ -21,7 +21,7 @@ public class enemy : mainBihaviar
         private bool isActive;
         private Vector3 playerPosition;
         private int count;
-        private enemyShoot[] es;
+        private enemyShoot[] shooters;
 
         private void Start()
         {
@@ -29,8 +29,8 @@ public class enemy : mainBihaviar
             m_HealsSlider.maxValue = heals;
             m_HealsSlider.value = heals;
 
-            // Collects every shooter in the hierarchy so shEnemy can fire them one per frame.
-            es = GetComponentsInChildren<enemyShoot>();
+            // Collects every shooter in the hierarchy so shoot can fire them one per frame.
+            shooters = GetComponentsInChildren<enemyShoot>();
         }
 
         public void setDamage(int damage)
@@ -71,13 +71,13 @@ public class enemy : mainBihaviar
         /// <summary>
         /// Yields after each shooter so multiple turrets spread their work over consecutive frames.
         /// </summary>
-        public IEnumerator shEnemy()
+        public IEnumerator shoot()
         {
 
         int i = 0;
-        while (i < es.Length)
+        while (i < shooters.Length)
         {
-            es[i].shoot();
+            shooters[i].shoot();
             yield return null;
                 i++;
             }

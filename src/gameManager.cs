@@ -202,7 +202,7 @@ public class gameManager : MonoBehaviour
         {
             enemyTransform.GetComponent<Rigidbody>().AddForce(-enemyTransform.forward * enemy.mouveSpead, ForceMode.Acceleration);
         }
-        StartCoroutine(enemy.shEnemy());
+        StartCoroutine(enemy.shoot());
         yield return null;
     }
 
