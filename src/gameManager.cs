@@ -85,7 +85,7 @@ public class gameManager : MonoBehaviour
         
     }
 
-    public void loose()
+    public void lose()
     {
         StartCoroutine(toMenu());
     }

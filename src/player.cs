@@ -80,7 +80,7 @@ public class player : mainBihaviar
             destroySound.Play();
             destroy.Play();
             destroy.transform.SetParent(null);
-            gm.loose();
+            gm.lose();
 
             Destroy(gameObject);
         }
